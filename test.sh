@@ -3,6 +3,7 @@
 cd "$(dirname "$0")"
 project=src/book/exercises/exercise2/csharp/code/source/simpleFTP/simpleFTP
 tmp=$(mktemp -d)
+trap 'kill "$server" 2>/dev/null; rm -rf "$tmp"' EXIT
 dotnet build "$project" -o "$tmp/out" -nologo -v q >/dev/null || { echo "build failed"; echo "0 passed, 1 failed"; exit 1; }
 
 mkdir -p "$tmp/server/incoming" "$tmp/local/sub"
@@ -11,7 +12,6 @@ echo two > "$tmp/server/second.txt"
 port=$((20000 + RANDOM % 20000))
 /usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p "$port" -u user -P secret -w -d "$tmp/server" >"$tmp/server.log" 2>&1 &
 server=$!
-trap 'kill "$server" 2>/dev/null; rm -rf "$tmp"' EXIT
 for _ in $(seq 50); do (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null && break; sleep 0.2; done
 
 ftp() { dotnet "$tmp/out/simpleFTP.dll" "$1" "127.0.0.1:$port" user secret "${@:2}"; }
@@ -26,9 +26,10 @@ printf 'bytes\0\377\n' > "$tmp/local/sub/upload.bin"
 ftp upload /incoming/ "$tmp/local/sub/upload.bin" && cmp -s "$tmp/local/sub/upload.bin" "$tmp/server/incoming/upload.bin"
 check "upload puts the file in the folder under its own name" $?
 
-before=$(cd "$tmp/server" && find . -type f -exec md5sum {} +)
+server_files() { (cd "$tmp/server" && find . -type f -exec md5sum {} +); }
+before=$(server_files)
 out=$(ftp unknown)
-[ -z "$out" ] && [ "$before" = "$(cd "$tmp/server" && find . -type f -exec md5sum {} +)" ]
+[ -z "$out" ] && [ "$before" = "$(server_files)" ]
 check "an unknown command does nothing" $?
 
 echo "$passed passed, $failed failed"
