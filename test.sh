@@ -25,6 +25,9 @@ check "get lists the remote working directory" $?
 printf 'bytes\0\377\n' > "$tmp/local/sub/upload.bin"
 ftp upload /incoming/ "$tmp/local/sub/upload.bin" && cmp -s "$tmp/local/sub/upload.bin" "$tmp/server/incoming/upload.bin"
 check "upload puts the file in the folder under its own name" $?
+rm -f "$tmp/server/incoming/upload.bin"
+ftp upload incoming "$tmp/local/sub/upload.bin" && cmp -s "$tmp/local/sub/upload.bin" "$tmp/server/incoming/upload.bin"
+check "upload takes a folder name without slashes" $?
 
 server_files() { (cd "$tmp/server" && find . -type f -exec md5sum {} +); }
 before=$(server_files)

@@ -44,7 +44,7 @@ namespace simpleFTP {
             // Construct a webClient to send the requested file
             using (WebClient request = new WebClient()) {
                 request.Credentials = (ICredentials) credential;
-                request.UploadFile("ftp://" + host + folder + fileName, WebRequestMethods.Ftp.UploadFile, fileURL);
+                request.UploadFile("ftp://" + host + "/" + (folder.Trim('/') + "/" + fileName).TrimStart('/'), WebRequestMethods.Ftp.UploadFile, fileURL);
             }
         }
 
