@@ -38,12 +38,11 @@ namespace simpleFTP {
         static void upload(String host, String fileURL, String folder, NetworkCredential credential) {
             // Split the file URL given, and select the last category
             String[] temp = fileURL.Split('/');
-            temp = fileURL.Split('/');
             String fileName = temp[temp.Length - 1];
             
             // Construct a webClient to send the requested file
             using (WebClient request = new WebClient()) {
-                request.Credentials = (ICredentials) credential;
+                request.Credentials = credential;
                 request.UploadFile("ftp://" + host + "/" + (folder.Trim('/') + "/" + fileName).TrimStart('/'), WebRequestMethods.Ftp.UploadFile, fileURL);
             }
         }
