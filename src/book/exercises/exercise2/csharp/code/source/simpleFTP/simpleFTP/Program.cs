@@ -41,9 +41,9 @@ namespace simpleFTP {
             String fileName = temp[temp.Length - 1];
             
             // Construct a webClient to send the requested file
-            using (WebClient request = new WebClient()) {
-                request.Credentials = credential;
-                request.UploadFile("ftp://" + host + "/" + (folder.Trim('/') + "/" + fileName).TrimStart('/'), WebRequestMethods.Ftp.UploadFile, fileURL);
+            using (WebClient client = new WebClient()) {
+                client.Credentials = credential;
+                client.UploadFile("ftp://" + host + "/" + (folder.Trim('/') + "/" + fileName).TrimStart('/'), WebRequestMethods.Ftp.UploadFile, fileURL);
             }
         }
 
@@ -68,9 +68,9 @@ namespace simpleFTP {
                     getFolder(request);
                     break;
                 case "upload":
-                    String filePath = args[4];
+                    String folder = args[4];
                     String fileURL = args[5];
-                    upload(host, fileURL, filePath, credentials);
+                    upload(host, fileURL, folder, credentials);
                     break;
                 default:
                     break;
